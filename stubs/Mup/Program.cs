@@ -11,6 +11,7 @@ using System.IO.Pipes;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using mupgui;
 
 namespace mupstub
 {
@@ -18,8 +19,6 @@ namespace mupstub
     {
         // The port only names the pipe: "MupPipe5000".
         private const int Port = 5000;
-        private const int ConnBufSize = 256;
-        private const int FwRevSize = 8;
 
         private static NamedPipeServerStream pipe = null;
 
@@ -35,7 +34,7 @@ namespace mupstub
                     ReadFrame();
                     return 0;
                 }
-                if (args.Length < 3 || args[1].Length != FwRevSize || args[2].Length != FwRevSize)
+                if (args.Length < 3 || args[1].Length != Constants.FwRevSize || args[2].Length != Constants.FwRevSize)
                 {
                     Console.Error.WriteLine("usage: Mup.exe <path to mupwin.exe> <current revision, 8 characters> <new revision, 8 characters> [drive count, default 1] [final frame, default UE0]");
                     Console.Error.WriteLine("       Mup.exe /afterproc <port> <window pid>");
@@ -102,16 +101,16 @@ namespace mupstub
         /* Updater to window: UTF-16LE text padded with zeros to a full frame */
         private static void WriteFrame(string text)
         {
-            byte[] bytes = new byte[ConnBufSize];
+            byte[] bytes = new byte[Constants.ConnBufSize];
             // The window reads up to the first two-byte zero, so the last character stays zero.
-            Encoding.Unicode.GetBytes(text, 0, Math.Min(text.Length, ConnBufSize / 2 - 1), bytes, 0);
+            Encoding.Unicode.GetBytes(text, 0, Math.Min(text.Length, Constants.ConnBufSize / 2 - 1), bytes, 0);
             pipe.Write(bytes, 0, bytes.Length);
         }
 
         /* Window to updater: ANSI text padded with zeros; null when the window closed the pipe */
         private static string ReadFrame()
         {
-            byte[] bytes = new byte[ConnBufSize];
+            byte[] bytes = new byte[Constants.ConnBufSize];
             int got = 0;
             while (got < bytes.Length)
             {
