@@ -29,6 +29,7 @@ namespace mupgui
         private int[] ArgBufInt = new int[10];
         private string[] ArgBufStr = new string[10];
         private StreamWriter logFile = null;
+        private object logLock = new object();
         //Fw 업데이트 처리 객체
         private bool AcceptClicked = false;
         private bool UpdateStart = false;       // 버튼 클릭해서 FW 업데이트 시작
@@ -228,9 +229,9 @@ namespace mupgui
         private void Btndecline_Click(object sender, RoutedEventArgs e)
         {
             LogOutMessage("Btndecline_Click start\n");
-            // Decline assumes a pipe was opened; with no port on the command line conn is null and
-            // this throws.
-            ConnectionIsOpened = conn.Close();
+            // With no port on the command line no pipe was opened and conn is null.
+            if (conn != null)
+                ConnectionIsOpened = conn.Close();
             LogOutMessage("ConnectionIsOpened = conn.Close();\n");
             this.Close();
             LogOutMessage("this.Close();\n");
@@ -1729,17 +1730,22 @@ namespace mupgui
         /* Log functions */
         private void LogOutMessage(string msg)
         {
-            // Nothing is logged before the log file is open; the first messages from the
-            // constructor are dropped.
-            if (logFile == null)
-                return;
-            DateTime t = DateTime.Now;
-            string ts = t.ToString("yyyyMMddHHmmss: ");
-            logFile.Write(ts);
-            logFile.Write(msg);
-            // Each line is flushed at once so the log is complete even if the process is stopped
-            // abruptly.
-            logFile.Flush();
+            // The UI thread, the update thread and the watchdog all log, so one line is written
+            // at a time.
+            lock (logLock)
+            {
+                // Nothing is logged before the log file is open; the first messages from the
+                // constructor are dropped.
+                if (logFile == null)
+                    return;
+                DateTime t = DateTime.Now;
+                string ts = t.ToString("yyyyMMddHHmmss: ");
+                logFile.Write(ts);
+                logFile.Write(msg);
+                // Each line is flushed at once so the log is complete even if the process is
+                // stopped abruptly.
+                logFile.Flush();
+            }
         }
 
         private void LogErrorMessage(string msg)
