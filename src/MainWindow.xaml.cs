@@ -283,9 +283,10 @@ namespace mupgui
                 LogOutMessage("for (int i = 0; i < Constants.ConnBufSize; i++)");
                 for (int i = 0; i < 256; i++)
                     bytes[i] = 0;
-                // Only the characters of the command are copied; the unmanaged copy made by
-                // StringToHGlobalAnsi is not freed here.
+                // Only the characters of the command are copied, then the unmanaged copy made
+                // by StringToHGlobalAnsi is freed.
                 Marshal.Copy(sptr, bytes, 0, s.Length);
+                Marshal.FreeHGlobal(sptr);
                 LogOutMessage("Marshal.Copy(sptr, bytes, 0, s.Length);\n");
                 try
                 {
@@ -475,6 +476,7 @@ namespace mupgui
                             bytes[i] = 0;
                         }
                         Marshal.Copy(sptr, bytes, 0, s.Length);
+                        Marshal.FreeHGlobal(sptr);
                         LogOutMessage("Marshal.Copy(sptr, bytes, 0, s.Length);\n");
                         try
                         {
@@ -703,6 +705,7 @@ namespace mupgui
                     /* UPDATER 연결에 문제 생김 */
                     DisplaySystemError(null);
                     LogOutMessage("DisplaySystemError(null);\n");
+                    Marshal.FreeHGlobal(tptr);
                     return false;
                 }
             }
@@ -714,6 +717,7 @@ namespace mupgui
                 /* UPDATER 연결에 문제 생김 */
                 DisplaySystemError(null);
                 LogOutMessage("DisplaySystemError(null);\n");
+                Marshal.FreeHGlobal(tptr);
                     return false;
             }
 
@@ -754,6 +758,7 @@ namespace mupgui
                     /* 프로토콜 오류 */
                     DisplaySystemError(null);
                     LogOutMessage("DisplaySystemError(null);\n");
+                    Marshal.FreeHGlobal(tptr);
                     return false;
                 }
             }
@@ -764,6 +769,7 @@ namespace mupgui
                 /* Marshal system error */
                 DisplaySystemError(null);
                 LogOutMessage("DisplaySystemError(null);\n");
+                Marshal.FreeHGlobal(tptr);
                 return false;
             }
 
@@ -806,6 +812,7 @@ namespace mupgui
                         LogOutMessage(temp);
                         DisplaySystemError(null);
                         LogOutMessage("DisplaySystemError(null);\n");
+                        Marshal.FreeHGlobal(tptr);
                         return false;
                     }
                     // When the running revision already equals the new one, the window goes
@@ -1137,8 +1144,7 @@ namespace mupgui
                     break;
             }
             LogOutMessage("switch (Fwcmd) end\n");
-            // The unmanaged buffer is freed only here; every early return above leaves it
-            // allocated.
+            // Each early return above frees the unmanaged buffer itself.
             Marshal.FreeHGlobal(tptr);
             LogOutMessage("Marshal.FreeHGlobal(tptr);\n");
             temp = String.Format("device count success\n");
