@@ -1778,9 +1778,9 @@ namespace mupgui
                 string name = String.Format("MupPipe{0}", port);
 
                 client = new NamedPipeClientStream(".", name, PipeDirection.InOut);
-                // Connect with no timeout waits until the updater has created the pipe, so the
-                // calling thread blocks for as long as that takes.
-                client.Connect();
+                // Connect waits up to five seconds for the updater to create the pipe; a pipe
+                // that never appears throws TimeoutException, which every caller catches.
+                client.Connect(5000);
                 return true;
             }
 
